@@ -1,4 +1,3 @@
-using IXVEVO.TouchpadGesture;
 using IXVEVO.TouchpadGesture.AppData;
 using Newtonsoft.Json;
 using System;
