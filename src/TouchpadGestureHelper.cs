@@ -78,10 +78,7 @@ namespace IXVEVO.TouchpadGesture
         {
             try
             {
-                string subCommand = string.Empty;
-                string jsonString = string.Empty;
-
-                (subCommand, jsonString) = PayloadHelper.PayloadParser(message);
+                (string subCommand, string jsonString) = PayloadHelper.PayloadParser(message);
 
                 LogHelper.WriteLog("Recieve: subCommand = " + subCommand + ", value = " + jsonString);
                 ValueSet response = new ValueSet();
