@@ -158,8 +158,7 @@ namespace IXVEVO.TouchpadGesture
             try
             {
                 handle = TouchpadController.GetSupportTouchpadHandle();
-                isTouchpadFound = TouchpadController.GetStatus(handle, out bool isOn);
-                status = isOn;
+                isTouchpadFound = TouchpadController.GetStatus(handle, out status);
             }
             catch (Exception ex)
             {
