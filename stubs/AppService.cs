@@ -20,10 +20,6 @@ namespace Windows.Foundation.Collections
 
 namespace Windows.ApplicationModel.AppService
 {
-    public enum AppServiceConnectionStatus { Success }
-
-    public enum AppServiceResponseStatus { Success }
-
     public class AppServiceConnection
     {
         public event TypedEventHandler<AppServiceConnection, AppServiceRequestReceivedEventArgs> RequestReceived;
@@ -32,7 +28,7 @@ namespace Windows.ApplicationModel.AppService
         /// <summary>
         /// Reads the requests in the background; the end of the input closes the service.
         /// </summary>
-        public Task<AppServiceConnectionStatus> OpenAsync()
+        public Task OpenAsync()
         {
             Task.Run(() =>
             {
@@ -50,7 +46,7 @@ namespace Windows.ApplicationModel.AppService
                     ServiceClosed?.Invoke(this, new AppServiceClosedEventArgs());
                 }
             });
-            return Task.FromResult(AppServiceConnectionStatus.Success);
+            return Task.CompletedTask;
         }
     }
 
@@ -60,10 +56,10 @@ namespace Windows.ApplicationModel.AppService
 
         public ValueSet Message { get; }
 
-        public Task<AppServiceResponseStatus> SendResponseAsync(ValueSet message)
+        public Task SendResponseAsync(ValueSet message)
         {
             Console.Out.WriteLine(JsonConvert.SerializeObject(message));
-            return Task.FromResult(AppServiceResponseStatus.Success);
+            return Task.CompletedTask;
         }
     }
 
